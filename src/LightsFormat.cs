@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// The kinds of light a vehicle can show.
+/// </summary>
+public enum LightsFormat{Sirena, BackLight, FrontLight}
