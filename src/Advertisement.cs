@@ -8,7 +8,7 @@ using System.Xml;
 /// </summary>
 public class Advertisement : MonoBehaviour
 {
-    private const string ServerName = "http://203.0.113.10:8080";
+    [SerializeField] private string _serverName = "http://203.0.113.10:8080";
     private string _imagePath = string.Empty;
     private WWW _wwwAdv;
     private WWW _wwwImage;
@@ -21,7 +21,7 @@ public class Advertisement : MonoBehaviour
 	    
         //  Backing down on the position
         gameObject.transform.position = Camera.mainCamera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
-        StartCoroutine(LoadAdv("http://203.0.113.10:8080/adv2/carsinsandbox"));
+        StartCoroutine(LoadAdv(_serverName + "/adv2/carsinsandbox"));
 	}
 	
     void OnEnable()
@@ -89,7 +89,7 @@ public class Advertisement : MonoBehaviour
         catch (System.Exception) { yield break; }
 
         // The image path is appended directly to the host, so it must begin with '/'.
-        _wwwImage = new WWW(ServerName + _imagePath);
+        _wwwImage = new WWW(_serverName + _imagePath);
         yield return _wwwImage;
 
         try {

@@ -356,9 +356,8 @@ public class Animate : Physics2dSprite {
                         renderer.material.mainTextureOffset = new Vector2(i * (1 / columnSize), 1 - j * (1 / rowSize));
 
 
-                        // i is a zero-based column index here, while LastFrameX is compared to it
-                        // directly.
-                        if (j == LastFrameY && i == LastFrameX)
+                        // i is a zero-based column index here, so it is compared with LastFrameX - 1.
+                        if (j == LastFrameY && i == LastFrameX - 1)
                         {
                              _animateIsRun = false;
                             yield break;

@@ -100,10 +100,10 @@ public class Physics2dCamera : MonoBehaviour
             SetUniform();
             
         }
-        // Both bounds sit at -orthographicSize/5 locally, so left and right share one offset.
-        // ScrollByBounds uses that offset to keep the body at it.
+        // The bounds sit at -orthographicSize/5 and +orthographicSize/5 locally. ScrollByBounds
+        // keeps a body that passes one of them at that offset.
         _leftBound = SetBound("LeftBound", new Vector3(-camera.orthographicSize * 1 / 5, 0, 0));
-        _rightBound = SetBound("RightBound", new Vector3(camera.orthographicSize * -1 / 5, 0, 0));
+        _rightBound = SetBound("RightBound", new Vector3(camera.orthographicSize * 1 / 5, 0, 0));
     }
 
     public void OnEnable()
@@ -387,7 +387,7 @@ public class Physics2dCamera : MonoBehaviour
     {
         if (_parallaxParent == null)
             return;
-        // Each child must carry BackgroundScrollable; a child without it fails on the lookup
+        // Each child must carry a Physics2dSprite; a child without it fails on the lookup
         // below.
         if (_parallaxParent == null)
             return;
@@ -396,7 +396,7 @@ public class Physics2dCamera : MonoBehaviour
             Transform child = _parallaxParent.transform.GetChild(i);
             if (child == null)
                 continue;
-            BackgroundScrollable bgScrollable = child.GetComponent<BackgroundScrollable>();
+            Physics2dSprite bgScrollable = child.GetComponent<Physics2dSprite>();
             float ratio = bgScrollable.ScrollRatio;
             float delta = bgScrollable.ScrollDelta;
             Vector3 temp = child.transform.position;

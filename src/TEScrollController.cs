@@ -93,7 +93,7 @@ public class TEScrollController : MonoBehaviour {
 	}
 	//0-enable
 	void OnEnable() {
-		EasyTouch.On_TouchDown += HandleEasyTouchOn_TouchDown;
+		EasyTouch.On_TouchStart += HandleEasyTouchOn_TouchDown;
 		EasyTouch.On_TouchUp += HandleEasyTouchOn_TouchUp;
 		EasyTouch.On_Drag += HandleEasyTouchOn_Drag;
 	}
@@ -167,13 +167,13 @@ public class TEScrollController : MonoBehaviour {
 	}
 	//99-disable - now work only if OnDisable is calling, watch your code!!!
 	void OnDisable() {
-		EasyTouch.On_TouchDown -= HandleEasyTouchOn_TouchDown;
+		EasyTouch.On_TouchStart -= HandleEasyTouchOn_TouchDown;
 		EasyTouch.On_TouchUp -= HandleEasyTouchOn_TouchUp;
 		EasyTouch.On_Drag -= HandleEasyTouchOn_Drag;
 	}
 	//99-destroy
 	void OnDestroy () {
-		EasyTouch.On_TouchDown -= HandleEasyTouchOn_TouchDown;
+		EasyTouch.On_TouchStart -= HandleEasyTouchOn_TouchDown;
 		EasyTouch.On_TouchUp -= HandleEasyTouchOn_TouchUp;
 		EasyTouch.On_Drag -= HandleEasyTouchOn_Drag;
 	}

@@ -35,11 +35,10 @@ public class XMLParser {
 			car_icon.name = car.Attributes["name"].Value;
 			car_icon.nameScene = car.Attributes["nameScene"].Value;
 			XmlNodeList parts = car.ChildNodes;
+			// One frame list per car holds the frames of all its parts.
+			car_icon.frames = new List<string>();
 			foreach(XmlNode part in parts)
 			{
-				// The frame list is made again for every child node, so only the last child's
-				// frames are kept.
-				car_icon.frames = new List<string>();
 				XmlNodeList frames = part.ChildNodes;
 				foreach(XmlNode frame in frames)
 				{

@@ -1,0 +1,8 @@
+/// <summary>
+/// Plain data holder for one player.
+/// </summary>
+public class SomePlayerInfo
+{
+    public string playerName;
+    public int score;
+}
