@@ -59,7 +59,7 @@ public class AdvertisementTests : Scene
 	}
 
 	[Fact]
-	public void TheAdIsShownTopRightWithACollideAndATapOpensItsLink()
+	public void TheAdIsShownTopRightWithAColliderAndATapOpensItsLink()
 	{
 		using (FileServer server = new FileServer(Path.Combine(AppContext.BaseDirectory, "adserver")))
 		{

@@ -18,16 +18,19 @@ public class AnimationTests : Scene
 
 	static Vector2 Offset(GameObject o) { return o.renderer.sharedMaterial.mainTextureOffset; }
 
-	static List<Vector2> Offsets(GameObject o, int frames)
+	// What read shows over the frames, each change once.
+	static List<T> Seen<T>(System.Func<T> read, int frames)
 	{
-		List<Vector2> seen = new List<Vector2>();
+		List<T> seen = new List<T>();
 		for (int i = 0; i < frames; i++)
 		{
 			Frames(1);
-			if (seen.Count == 0 || seen[seen.Count - 1] != Offset(o)) seen.Add(Offset(o));
+			if (seen.Count == 0 || !seen[seen.Count - 1].Equals(read())) seen.Add(read());
 		}
 		return seen;
 	}
+
+	static List<Vector2> Offsets(GameObject o, int frames) { return Seen(() => Offset(o), frames); }
 
 	[Fact]
 	public void AGridAnimationPlaysOnceFromItsFirstToItsLastFrame()
@@ -111,16 +114,7 @@ public class AnimationTests : Scene
 
 	static int Frame(GameObject o) { return (int)System.Math.Round(o.GetComponent<MeshFilter>().mesh.uv[0].x * 4) + 1; }
 
-	static List<int> FramesSeen(GameObject o, int frames)
-	{
-		List<int> seen = new List<int>();
-		for (int i = 0; i < frames; i++)
-		{
-			Frames(1);
-			if (seen.Count == 0 || seen[seen.Count - 1] != Frame(o)) seen.Add(Frame(o));
-		}
-		return seen;
-	}
+	static List<int> FramesSeen(GameObject o, int frames) { return Seen(() => Frame(o), frames); }
 
 	[Fact]
 	public void AnAtlasAnimationShowsNamedFramesByTemplateOrByIndex()

@@ -109,8 +109,7 @@ public class GameTests : Scene
 		pullDown.AddComponent<PullDownAtlas>();
 		Build("TestLoad", o => Add<TestLoad>(o, "pullDown", pullDown));
 
-		Finger(x, y, true);
-		Finger(x, y, false);
+		Tap(new Vector2(x, y));
 		Assert.Equal(opened == null ? null : "Loader", Application.loadedLevelName);
 
 		new GameObject("Loader").AddComponent<Loader>();
@@ -119,21 +118,20 @@ public class GameTests : Scene
 		Assert.Equal(opened, Application.loadedLevelName);
 	}
 
-	string resources = Path.Combine(Path.GetTempPath(), "resources-" + Guid.NewGuid());
-
-	string Resource(string path, string text)
+	// A Resources folder of the test's own, with the given folder in it.
+	static string Resources(string folder)
 	{
-		Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(resources, path)));
-		File.WriteAllText(Path.Combine(resources, path), text);
-		return Resources.folder = resources;
+		string root = Path.Combine(Path.GetTempPath(), "resources-" + Guid.NewGuid());
+		Directory.CreateDirectory(Path.Combine(root, folder));
+		return UnityEngine.Resources.folder = root;
 	}
 
 	[Fact]
 	public void CarsAreReadWithTheFramesOfAllTheirParts()
 	{
 		string xml = "<cars><car name='Tractor' nameScene='TracktorCarNew'><body><frame name='b1'/><frame name='b2'/></body><wheel><frame name='w1'/></wheel></car><car name='Bus' nameScene='Bus'/></cars>";
-		string folder = Resources.folder;
-		Resource("Xml/cars.xml", xml);
+		string folder = UnityEngine.Resources.folder;
+		File.WriteAllText(Path.Combine(Resources("Xml"), "Xml/cars.xml"), xml);
 		try
 		{
 			List<Icons> cars = new XMLParser().ReadCarsFromXml("Xml/cars");
@@ -145,7 +143,7 @@ public class GameTests : Scene
 		}
 		finally
 		{
-			Resources.folder = folder;
+			UnityEngine.Resources.folder = folder;
 		}
 	}
 
@@ -154,11 +152,12 @@ public class GameTests : Scene
 	[InlineData(false, "en")]
 	public void TheLocaleTextureSwitcherTakesTheCurrentLanguagesTextureOrLogsItsAbsence(bool present, string kept)
 	{
-		string folder = Resources.folder;
+		string folder = UnityEngine.Resources.folder;
 		CultureInfo culture = CultureInfo.CurrentUICulture;
 		CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
-		Resource("Textures/de.lproj/other.txt", "");
+		string resources = Resources("Textures/de.lproj");
 		if (present) File.Copy(Path.Combine(folder, "Textures/AnimateTest/cocos/tractorTexture@2x~ipad.png"), Path.Combine(resources, "Textures/de.lproj/sign.png"));
+		TextWriter output = Console.Out;
 		StringWriter log = new StringWriter();
 		Console.SetOut(log);
 		try
@@ -178,9 +177,9 @@ public class GameTests : Scene
 		}
 		finally
 		{
-			Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+			Console.SetOut(output);
 			CultureInfo.CurrentUICulture = culture;
-			Resources.folder = folder;
+			UnityEngine.Resources.folder = folder;
 		}
 	}
 
@@ -189,6 +188,7 @@ public class GameTests : Scene
 	{
 		Texture2D old = new Texture2D(8, 8);
 		Material shared = new Material(Shader.Find("Diffuse")) { mainTexture = old };
+		TextWriter output = Console.Out;
 		StringWriter log = new StringWriter();
 		Console.SetOut(log);
 		try
@@ -202,7 +202,7 @@ public class GameTests : Scene
 		}
 		finally
 		{
-			Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+			Console.SetOut(output);
 		}
 
 		Assert.StartsWith("here s my pixel RGBA(0.000, 0.000, 0.000, 0.000)", log.ToString());

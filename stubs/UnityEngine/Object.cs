@@ -27,6 +27,7 @@ namespace UnityEngine
 		{
 			GameObject copy = ((GameObject)original).Clone(null);
 			copy.name = original.name + "(Clone)";
+			copy.activeSelf = true;
 			Host.Activate(copy);
 			return copy;
 		}
@@ -122,16 +123,12 @@ namespace UnityEngine
 
 		internal GameObject Clone(Transform parent)
 		{
-			GameObject copy = new GameObject(name) { tag = tag, activeSelf = true };
+			GameObject copy = new GameObject(name) { tag = tag, activeSelf = activeSelf };
 			copy.transform.parent = parent;
 			copy.transform.CopyFrom(transform);
 			foreach (Component component in components.Skip(1))
 				copy.Attach(component.Copy());
-			foreach (Transform child in transform)
-			{
-				GameObject childCopy = child.gameObject.Clone(copy.transform);
-				childCopy.activeSelf = child.gameObject.activeSelf;
-			}
+			foreach (Transform child in transform) child.gameObject.Clone(copy.transform);
 			return copy;
 		}
 
