@@ -71,7 +71,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (renderer && renderer.bounds.size != Vector3.zero) return renderer.bounds;
+				Bounds shown = renderer ? renderer.bounds : default(Bounds);
+				if (shown.size != Vector3.zero) return shown;
 				Vector3 half = transform.lossyScale / 2;
 				return new Bounds { min = transform.position - half, max = transform.position + half };
 			}

@@ -38,7 +38,8 @@ namespace UnityEngine
 				MeshFilter filter = GetComponent<MeshFilter>();
 				Vector3 position = transform.position;
 				if (filter == null || filter.mesh == null || filter.mesh.vertices.Length == 0) return new Bounds { min = position, max = position };
-				Vector3[] points = filter.mesh.vertices.Select(v => position + Vector3.Scale(v, transform.lossyScale)).ToArray();
+				Vector3 scale = transform.lossyScale;
+				Vector3[] points = filter.mesh.vertices.Select(v => position + Vector3.Scale(v, scale)).ToArray();
 				return new Bounds
 				{
 					min = new Vector3(points.Min(p => p.x), points.Min(p => p.y), points.Min(p => p.z)),
