@@ -385,9 +385,9 @@ public class Animate : Physics2dSprite {
                     renderer.material.mainTextureOffset = new Vector2((i - 1) * (1 / columnSize), 1 - j * (1 / rowSize));
 
                    
-                    // Frames in row LastFrameY at columns from LastFrameX-1 onward are shown with
+                    // Frames in row LastFrameY at columns from LastFrameX onward are passed with
                     // no wait between them.
-                    if (i >= LastFrameX-1 && j == LastFrameY)
+                    if (i >= LastFrameX && j == LastFrameY)
                     {                        
                         continue;
                     }

@@ -55,6 +55,7 @@ public class AnimationTests : Scene
 
 		Assert.Equal(new[] { new Vector2(0, 0.75f), new Vector2(0.25f, 0.75f), new Vector2(0, 0.75f), new Vector2(0.25f, 0.75f) }, repeated.Take(4));
 		Assert.Equal(new Vector2(0.75f, 0), bounced[15]);
+		Assert.Equal(new Vector2(0.5f, 0), bounced[16]);
 		Assert.Equal(new Vector2(0, 0.75f), bounced.Last());
 		Assert.False(pingPong.GetComponent<Animate>()._animateIsRun);
 	}
