@@ -84,7 +84,7 @@ public class EasyTouchDrag : MonoBehaviour
 		
 		if(_attachToCenterOfMass)
 		{
-			Vector3 anchor = transform.TransformDirection(rigidbody.centerOfMass) + rigidbody.transform.position;
+			Vector3 anchor = rigidbody.transform.TransformDirection(rigidbody.centerOfMass) + rigidbody.transform.position;
 			anchor = _configurableJoint.transform.InverseTransformPoint(anchor);
 			_configurableJoint.anchor = anchor;
 		}

@@ -53,9 +53,9 @@ public class ElephantFreezer : MonoBehaviour
         yield return new WaitForSeconds(0.0001f);
         if (_freeze){
             // The cube is only stripped of joint, collider and rigidbody when z sits within a
-            // narrow band of 0, 90, 180 or 270 degrees.
+            // narrow band of 0, 90, 180 or 270 degrees; just under 360 counts as 0.
             if ((_cube.transform.rotation.eulerAngles.z > 89.005f && _cube.transform.rotation.eulerAngles.z < 90.095f) ||
-                (_cube.transform.rotation.eulerAngles.z < 0.05) ||
+                (_cube.transform.rotation.eulerAngles.z < 0.05) || (_cube.transform.rotation.eulerAngles.z > 359.005f) ||
                 (_cube.transform.rotation.eulerAngles.z > 179.005f && _cube.transform.rotation.eulerAngles.z < 180.095f) ||
                 (_cube.transform.rotation.eulerAngles.z > 269.005f && _cube.transform.rotation.eulerAngles.z < 270.095f))
             {

@@ -376,9 +376,9 @@ public class Physics2dCamera : MonoBehaviour
     {
         float f = to.x - position.x;
         // Moves by f*|f|/smooth, so the step grows with the square of the distance: a gap of 2
-        // with smooth 10 moves 0.4. The sign of f is kept, so the position never steps away from
-        // the target.
-        f = (f / Math.Abs(smooth / f));
+        // with smooth 10 moves 0.4. A gap above smooth is closed in one step, so the position
+        // never passes the target.
+        f = (f / Math.Max(1, Math.Abs(smooth / f)));
         position.x += f;
         return position;
     }

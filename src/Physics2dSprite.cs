@@ -77,6 +77,8 @@ public class Physics2dSprite : MonoBehaviour
         if (_meshRenderer.sharedMaterial == null)
             return;
         Texture t = _meshRenderer.sharedMaterial.mainTexture;
+        if (t == null)
+            return;
         // Repeat wrapping is needed for U above 1. The texture is shared, so this changes it for
         // every user of the material.
         t.wrapMode = (_repeatSprite) == Vector2.one ? TextureWrapMode.Clamp : TextureWrapMode.Repeat;
@@ -84,10 +86,10 @@ public class Physics2dSprite : MonoBehaviour
 
     protected static Mesh CreateMesh(Vector2 size, Vector2 zero, Rect textureCoords, Vector2 repeatSprite)
     {
-        Physics2dCamera cam = Camera.mainCamera.GetComponent<Physics2dCamera>();
-        // Only for repeated sprites: shrinks the top V edge by one point's worth of texture, e.g.
-        // size 2 at Ppm 64 gives 1/128.
-        float magicUV = ((repeatSprite) != Vector2.one) ? 1.0f / (size.x * cam.Ppm) : 0;
+        Physics2dCamera cam = Camera.mainCamera != null ? Camera.mainCamera.GetComponent<Physics2dCamera>() : null;
+        // Only for repeated sprites, and only with a Physics2dCamera: shrinks the top V edge by one
+        // point's worth of texture, e.g. height 2 at Ppm 64 gives 1/128.
+        float magicUV = ((repeatSprite) != Vector2.one && cam != null) ? 1.0f / (size.y * cam.Ppm) : 0;
         
         Vector3[] vertices = {
             new Vector3(0.0f, 0.0f, 0.0f),
@@ -148,7 +150,8 @@ public class Physics2dSprite : MonoBehaviour
                 return Vector2.zero;
             // Both branches give 128, so texture pixels always map to world units at 128 per unit,
             // whatever Ppm is.
-            float Modificator = Camera.mainCamera.GetComponent<Physics2dCamera>().Ppm >= 255 ? 128 : 128;
+            Physics2dCamera cam = Camera.mainCamera.GetComponent<Physics2dCamera>();
+            float Modificator = cam != null && cam.Ppm >= 255 ? 128 : 128;
             var size = new Vector2(t.width / Modificator, t.height / Modificator);
             return size;
         }

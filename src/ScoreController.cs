@@ -169,8 +169,8 @@ public class ScoreController : MonoBehaviour
             _starsIsPlacing = true;
         }
 
-        // Once every star is shown, this never fires, so a full row does not fade out here.
-        if (_starsShown > _starsToShow && _starsShown < _overallStars)
+        // The last star shown fades out while more are shown than the target, a full row too.
+        if (_starsShown > _starsToShow && _starsShown <= _overallStars)
         {
             Animate animationScript = GameObject.Find("Star" + (_starsShown - 1) + "/AnimatedStar").GetComponent<Animate>();
             // Waits until the star's current animation ends; the count changes only when a new one
@@ -272,19 +272,28 @@ public class ScoreController : MonoBehaviour
                     {
                         _starsToShow++;
 
-                        if (!_track.checkout)
-                        {
-                            _playedObj.Add(entredObject);
-                            _playedTrig.Add(triger);
-                        }
+                        // Checkout pairs are recorded too, so that leaving takes back only a star
+                        // that was given.
+                        _playedObj.Add(entredObject);
+                        _playedTrig.Add(triger);
 
 
                     }
 
-                    // Only checkout tasks take a star back when the goal object leaves.
+                    // Only checkout tasks take a star back when the goal object leaves, once per
+                    // recorded entry.
                     if (entredObject == _goalObj && !isEnter && _track.checkout)
                     {
-                        _starsToShow--;
+                        for (int i = 0; i < _playedObj.Count; i++)
+                        {
+                            if (_playedObj[i] == entredObject && _playedTrig[i] == triger)
+                            {
+                                _playedObj.RemoveAt(i);
+                                _playedTrig.RemoveAt(i);
+                                _starsToShow--;
+                                break;
+                            }
+                        }
                     }
 
                 }

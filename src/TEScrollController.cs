@@ -101,6 +101,8 @@ public class TEScrollController : MonoBehaviour {
 	//1-touch drag
 	void HandleEasyTouchOn_Drag (Gesture gesture)
 	{
+		// Only a finger that went down in touchArea drags.
+		if(!touching) return;
 		Vector2 curTouch = (Vector2)gesture.GetTouchToWordlPoint(0);
 		// Each axis is checked alone, so one axis can follow the finger fully while the other
 		// stretches.
@@ -115,9 +117,8 @@ public class TEScrollController : MonoBehaviour {
 		}else{
 			rubberScrollBy(new Vector2(curTouch.x-prevTouchData.x, curTouch.y-prevTouchData.y));
 		}
-		// This stamp is seconds within the minute plus milliseconds, so it goes back to zero each
-		// minute. A release across that point gives a wrong or negative time gap.
-		double ts = System.DateTime.Now.Second+System.DateTime.Now.Millisecond/1000f;
+		// The stamp is the clock in seconds, so a time gap across a minute stays right.
+		double ts = System.DateTime.Now.Ticks/(double)System.TimeSpan.TicksPerSecond;
 		// The last two samples are kept so that the release speed spans more than one drag step.
 		prevPrevTouchData = prevTouchData;
 		prevTouchData.set(curTouch.x,curTouch.y,ts);
@@ -127,11 +128,11 @@ public class TEScrollController : MonoBehaviour {
 	{
 		Vector3 curTouch = gesture.GetTouchToWordlPoint(0);
 
-		double ts = System.DateTime.Now.Second+System.DateTime.Now.Millisecond/1000f;
+		double ts = System.DateTime.Now.Ticks/(double)System.TimeSpan.TicksPerSecond;
 		// A timestamp of zero means there were fewer than two drag samples, so a tap with no drag
 		// leaves no momentum.
-		speed.x = (prevPrevTouchData.timestamp==0?0:(float)((curTouch.x-prevPrevTouchData.x)/(ts-prevTouchData.timestamp)*m_settings.momentumRate));
-		speed.y = prevPrevTouchData.timestamp==0?0:(float)((curTouch.y-prevPrevTouchData.y)/(ts-prevTouchData.timestamp)*m_settings.momentumRate);
+		speed.x = (prevPrevTouchData.timestamp==0?0:(float)((curTouch.x-prevPrevTouchData.x)/(ts-prevPrevTouchData.timestamp)*m_settings.momentumRate));
+		speed.y = prevPrevTouchData.timestamp==0?0:(float)((curTouch.y-prevPrevTouchData.y)/(ts-prevPrevTouchData.timestamp)*m_settings.momentumRate);
 		 
 		// Each axis is clamped to plus or minus speedLimit, so a very short time gap cannot launch
 		// the view.
@@ -158,7 +159,7 @@ public class TEScrollController : MonoBehaviour {
 		// Only touches inside touchArea start a scroll; the others leave the speed and the touch
 		// state as they were.
 		if(m_settings.touchArea.Contains(curTouch)){
-			double ts = System.DateTime.Now.Second+System.DateTime.Now.Millisecond/1000f;
+			double ts = System.DateTime.Now.Ticks/(double)System.TimeSpan.TicksPerSecond;
 			prevPrevTouchData.reset();
 			prevTouchData.set(curTouch.x, curTouch.y, ts);
 			speed = new Vector2(0,0);

@@ -108,8 +108,10 @@ public class BodyTests : Scene
 		return Build("Bucket", o => Add<ElephantFreezer>(o, "_cube", cube, "_trunk", trunk, "_goalObject", goal));
 	}
 
-	[Fact]
-	public void TheGoalRemovesTheTrunkAndStopsTheCubeAndASquareCubeIsStrippedOnRelease()
+	[Theory]
+	[InlineData(90.05f)]
+	[InlineData(-0.01f)]
+	public void TheGoalRemovesTheTrunkAndStopsTheCubeAndASquareCubeIsStrippedOnRelease(float angle)
 	{
 		GameObject bucket = Elephant();
 		cube.rigidbody.velocity = new Vector3(1, 1, 0);
@@ -119,7 +121,7 @@ public class BodyTests : Scene
 		Assert.Equal(Vector3.zero, cube.rigidbody.velocity);
 		Assert.Equal(2 + 9999999f, cube.rigidbody.mass);
 
-		cube.transform.eulerAngles = new Vector3(0, 0, 90.05f);
+		cube.transform.eulerAngles = new Vector3(0, 0, angle);
 		Tap(new Vector2(10, 10));
 		Frames(1);
 		Assert.Null(cube.GetComponent<FixedJoint>());

@@ -27,13 +27,13 @@ public class GameTests : Scene
 	public void GoalsInTaskTriggersAddStarsThatFadeWithSoundsUntilTheFanfare()
 	{
 		GameObject[] trigers = Enumerable.Range(1, 3).Select(i => new GameObject("Triger" + i)).ToArray();
-		GameObject[] goals = Enumerable.Range(1, 3).Select(i => new GameObject("Goal" + i)).ToArray();
+		GameObject[] goals = Enumerable.Range(1, 4).Select(i => new GameObject("Goal" + i)).ToArray();
 		foreach (GameObject triger in trigers) triger.AddComponent<GameTriger>();
 		GameObject ending = new GameObject("Ending");
 		ending.AddComponent<ParticleSystem>().enableEmission = false;
 		ending.SetActive(false);
 		AudioClip win = Clip("win"), lose = Clip("lose"), fanfare = Clip("fanfare");
-		Task[] tasks = Enumerable.Range(0, 3).Select(i => new Task { triger = trigers[i], goalObjects = new[] { goals[i] }, checkout = i == 1 }).ToArray();
+		Task[] tasks = Enumerable.Range(0, 3).Select(i => new Task { triger = trigers[i], goalObjects = i == 1 ? new[] { goals[1], goals[3] } : new[] { goals[i] }, checkout = i == 1 }).ToArray();
 		Build("Score", o => Add<ScoreController>(o, "_overallStars", 3, "_starPrefab", StarPrefab(), "_starsEndingPrefab", ending,
 			"_starWinSound", win, "_starLoseSound", lose, "_fanFar", fanfare, "Tasks", tasks));
 		Frames(2);
@@ -66,6 +66,15 @@ public class GameTests : Scene
 		Assert.Equal(new Vector2(0.75f, 1 - 3 / 7f), offset(2));
 		ParticleSystem burst = GameObject.Find("Main Camera/Ending(Clone)").GetComponent<ParticleSystem>();
 		Assert.True(burst.enableEmission && burst.isPlaying);
+
+		// A checkout goal that enters at the maximum gives no star, so leaving takes none; the full row then fades from its end.
+		trigers[1].SendMessage("OnTriggerEnter", goals[3].AddComponent<BoxCollider>());
+		trigers[1].SendMessage("OnTriggerExit", goals[3].GetComponent<BoxCollider>());
+		Frames(30);
+		Assert.Equal(new Vector2(0.75f, 1 - 3 / 7f), offset(2));
+		touch(1, false);
+		Frames(30);
+		Assert.Equal(new Vector2(0.75f, 0), offset(2));
 	}
 
 	[Fact]

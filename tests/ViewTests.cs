@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -101,6 +104,33 @@ public class ViewTests : Scene
 	}
 
 	[Fact]
+	public void ASpriteQuadIsBuiltWithNoTextureNoMainCameraOrNoPhysics2dCamera()
+	{
+		TextWriter error = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
+		try
+		{
+			Build("Bare", o => o.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"))).AddComponent<Physics2dSprite>();
+			Frames(1);
+			cameraObject.tag = "Untagged";
+			GameObject unseen = Build("Unseen", o => { Textured(o, 256, 128); Add<Physics2dSprite>(o, "_repeatSprite", new Vector2(3, 1)); });
+			Frames(1);
+			new GameObject("Plain Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			GameObject plain = Build("Plain", o => { Textured(o, 256, 128); Add<Physics2dSprite>(o, "_repeatSprite", new Vector2(3, 1)); });
+			Frames(1);
+
+			Assert.Equal(new Vector3(2.5f, 0.5f, 0), unseen.GetComponent<MeshFilter>().mesh.vertices[2]);
+			Assert.Equal(new Vector3(5, 0.5f, 0), plain.GetComponent<MeshFilter>().mesh.vertices[2]);
+			Assert.DoesNotContain("NullReferenceException", log.ToString());
+		}
+		finally
+		{
+			Console.SetError(error);
+		}
+	}
+
+	[Fact]
 	public void TurnLimitPlacesChildrenLeftRightLeftLowered()
 	{
 		GameObject limits = Build("Limits", o =>
@@ -156,15 +186,39 @@ public class ViewTests : Scene
 	}
 
 	[Fact]
-	public void ALockedScrollAxisStays()
+	public void ALockedScrollAxisStaysAndAFingerFromOutsideTheTouchAreaDoesNotScroll()
 	{
 		GameObject node = Build("Node", o => o.AddComponent<TEScrollController>());
 		Frames(1);
 		ScrollSettings(node).verticalLock = true;
+		ScrollSettings(node).touchArea = new Rect(-1, -1, 2, 2);
+
+		Finger(1000, 384, true);
+		Finger(1010, 384, true);
+		Finger(1010, 384, false);
+		Frames(1);
+		Assert.Equal(Vector3.zero, node.transform.position);
 
 		Finger(512, 384, true);
 		Finger(640, 512, true);
 
 		Assert.Equal(new Vector3(1, 0, 0), node.transform.position);
+	}
+
+	[Fact]
+	public void TheReleaseSpeedSpansTheLastTwoDragSamplesInDistanceAndTime()
+	{
+		GameObject node = Build("Node", o => o.AddComponent<TEScrollController>());
+		Frames(1);
+		ScrollSettings(node).speedLimit = 1000;
+
+		Finger(512, 384, true);
+		Finger(576, 384, true);
+		Thread.Sleep(200);
+		Finger(640, 384, true);
+		Finger(640, 384, false);
+
+		// 0.5 units over at least 0.2 s
+		Assert.InRange(Private<Vector2>(node.GetComponent<TEScrollController>(), "speed").x, 0.01f, 2.5f);
 	}
 }
