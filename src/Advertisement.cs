@@ -106,7 +106,7 @@ public class Advertisement : MonoBehaviour
         // be tapped.
         if (texture != null)
         {
-            var phs = gameObject.AddComponent<Physics2dSprite>();
+            gameObject.AddComponent<Physics2dSprite>();
             gameObject.renderer.material.shader = Shader.Find("Unlit/Transparent");
             gameObject.renderer.material.mainTexture = texture;
 

@@ -69,8 +69,8 @@ public class EasyTouchDrag : MonoBehaviour
 		if(!_configurableJoint)
 		{
 			GameObject go = new GameObject("Rigidbody dragger");
-			Rigidbody body = go.AddComponent<Rigidbody>() as Rigidbody;
-			_configurableJoint = go.AddComponent<ConfigurableJoint>() as ConfigurableJoint;
+			Rigidbody body = go.AddComponent<Rigidbody>();
+			_configurableJoint = go.AddComponent<ConfigurableJoint>();
 			body.isKinematic = true;
 		}
 		JointDrive y = _configurableJoint.yDrive;

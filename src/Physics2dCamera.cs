@@ -150,8 +150,7 @@ public class Physics2dCamera : MonoBehaviour
     {
 		// Half the pixel height over Ppm gives the orthographic size, so one world unit spans Ppm
 		// pixels whatever the screen height.
-		float a = (float)camera.pixelHeight/2;
-		camera.orthographicSize = a / Ppm;
+		camera.orthographicSize = (float)camera.pixelHeight/2 / Ppm;
     }
     void LappingCamera()
     {

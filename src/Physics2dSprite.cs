@@ -152,8 +152,7 @@ public class Physics2dSprite : MonoBehaviour
             // whatever Ppm is.
             Physics2dCamera cam = Camera.mainCamera.GetComponent<Physics2dCamera>();
             float Modificator = cam != null && cam.Ppm >= 255 ? 128 : 128;
-            var size = new Vector2(t.width / Modificator, t.height / Modificator);
-            return size;
+            return new Vector2(t.width / Modificator, t.height / Modificator);
         }
     }
 

@@ -58,9 +58,7 @@ public class TEScrollController : MonoBehaviour {
 	void Start () {
 
 		m_node = this.gameObject;
-		TEScrollControllerSettings settings = new TEScrollControllerSettings();
-
-		m_settings = settings;
+		m_settings = new TEScrollControllerSettings();
 	}
 	
 	//1-update
@@ -76,11 +74,11 @@ public class TEScrollController : MonoBehaviour {
 		// Out of bounds, a push back toward the edge is added and the speed is cut to about 72%
 		// each frame, so the spring settles rather than swinging back and forth.
 		if(overBounds.x!=0){
-			speed.x+=(float)(-overBounds.x * m_settings.overBoundsAccelerationQ * Time.deltaTime);
+			speed.x+=-overBounds.x * m_settings.overBoundsAccelerationQ * Time.deltaTime;
 			speed.x*=0.719999f;
 		}
 		if(overBounds.y!=0){
-			speed.y+=(float)(-overBounds.y * m_settings.overBoundsAccelerationQ * Time.deltaTime);
+			speed.y+=-overBounds.y * m_settings.overBoundsAccelerationQ * Time.deltaTime;
 			speed.y*=0.719999f;
 		}
 		// While a finger is down, momentum does not move the node; the drag handler moves it
@@ -103,7 +101,7 @@ public class TEScrollController : MonoBehaviour {
 	{
 		// Only a finger that went down in touchArea drags.
 		if(!touching) return;
-		Vector2 curTouch = (Vector2)gesture.GetTouchToWordlPoint(0);
+		Vector2 curTouch = gesture.GetTouchToWordlPoint(0);
 		// Each axis is checked alone, so one axis can follow the finger fully while the other
 		// stretches.
 		if(getOverBounds().x == 0 && getOverBounds().y == 0){

@@ -74,14 +74,12 @@ public class WheelTracks : MonoBehaviour {
         if (Mathf.Abs(_car.rigidbody.velocity.x) < _tracksInitiationVelocity) {
             foreach (var pair in _wheelAndTrucks) {
                 List<GameObject> tracks = pair.Value;
-                GameObject wheel = pair.Key;
                 tracks[0].GetComponent<ParticleSystem>().enableEmission = false;
                 tracks[1].GetComponent<ParticleSystem>().enableEmission = false;
             }
         } else {
             foreach (var pair in _wheelAndTrucks) {
                 List<GameObject> tracks = pair.Value;
-                GameObject wheel = pair.Key;
                 tracks[0].GetComponent<ParticleSystem>().enableEmission = true;
                 tracks[1].GetComponent<ParticleSystem>().enableEmission = true;
             }
