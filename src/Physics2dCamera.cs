@@ -298,20 +298,20 @@ public class Physics2dCamera : MonoBehaviour
 
     void GoToBound()
     {
-        GameObject boundLeft = GameObject.Find("BoundEnd");
-        GameObject boundRight = GameObject.Find("BoundStart");
+        GameObject boundEnd = GameObject.Find("BoundEnd");
+        GameObject boundStart = GameObject.Find("BoundStart");
         Vector3? boundActive = null;
-        if (boundLeft == null || boundRight == null)
+        if (boundEnd == null || boundStart == null)
             return;
         // Past "BoundEnd" on the right or before "BoundStart" on the left, the camera eases toward
         // that marker. If either marker is missing, this does nothing.
-        if (transform.position.x > boundLeft.transform.position.x)
+        if (transform.position.x > boundEnd.transform.position.x)
         {
-            boundActive = boundLeft.transform.position;
+            boundActive = boundEnd.transform.position;
         }
-        else if (transform.position.x < boundRight.transform.position.x)
+        else if (transform.position.x < boundStart.transform.position.x)
         {
-            boundActive = boundRight.transform.position;
+            boundActive = boundStart.transform.position;
         }
         if (boundActive.HasValue)
         {

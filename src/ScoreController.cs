@@ -250,25 +250,25 @@ public class ScoreController : MonoBehaviour
     private void CalculateScore(GameObject entredObject, GameObject triger, bool isEnter)
     {
         bool isEntr = true;
-        foreach (Task _track in Tasks)
+        foreach (Task task in Tasks)
         {
-            if (_track.triger == triger)
+            if (task.triger == triger)
             {
-                foreach (GameObject _goalObj in _track.goalObjects)
+                foreach (GameObject goalObject in task.goalObjects)
                 {
                     for (int i = 0; i < _playedObj.Count; i++)
                     {
                         // _playedObj and _playedTrig are parallel lists: index i records one
                         // object and trigger pair. Tasks without checkout award a star only once
                         // per pair.
-                        if (!_track.checkout && _playedObj[i] == entredObject && _playedTrig[i] == triger)
+                        if (!task.checkout && _playedObj[i] == entredObject && _playedTrig[i] == triger)
                         {
                             isEntr = false;
                         }
                     }
 
                     // Entering never raises the target above _overallStars.
-                    if (entredObject == _goalObj && isEnter && _overallStars > _starsToShow && isEntr)
+                    if (entredObject == goalObject && isEnter && _overallStars > _starsToShow && isEntr)
                     {
                         _starsToShow++;
 
@@ -282,7 +282,7 @@ public class ScoreController : MonoBehaviour
 
                     // Only checkout tasks take a star back when the goal object leaves, once per
                     // recorded entry.
-                    if (entredObject == _goalObj && !isEnter && _track.checkout)
+                    if (entredObject == goalObject && !isEnter && task.checkout)
                     {
                         for (int i = 0; i < _playedObj.Count; i++)
                         {

@@ -91,7 +91,7 @@ public class TEScrollController : MonoBehaviour {
 	}
 	//0-enable
 	void OnEnable() {
-		EasyTouch.On_TouchStart += HandleEasyTouchOn_TouchDown;
+		EasyTouch.On_TouchStart += HandleEasyTouchOn_TouchStart;
 		EasyTouch.On_TouchUp += HandleEasyTouchOn_TouchUp;
 		EasyTouch.On_Drag += HandleEasyTouchOn_Drag;
 	}
@@ -150,7 +150,7 @@ public class TEScrollController : MonoBehaviour {
 		touching = false;
 	}
 	//3-down
-	void HandleEasyTouchOn_TouchDown (Gesture gesture)
+	void HandleEasyTouchOn_TouchStart (Gesture gesture)
 	{
 		Vector3 curTouch = gesture.GetTouchToWordlPoint(0);
 		clearOverBounds();
@@ -166,13 +166,13 @@ public class TEScrollController : MonoBehaviour {
 	}
 	//99-disable - now work only if OnDisable is calling, watch your code!!!
 	void OnDisable() {
-		EasyTouch.On_TouchStart -= HandleEasyTouchOn_TouchDown;
+		EasyTouch.On_TouchStart -= HandleEasyTouchOn_TouchStart;
 		EasyTouch.On_TouchUp -= HandleEasyTouchOn_TouchUp;
 		EasyTouch.On_Drag -= HandleEasyTouchOn_Drag;
 	}
 	//99-destroy
 	void OnDestroy () {
-		EasyTouch.On_TouchStart -= HandleEasyTouchOn_TouchDown;
+		EasyTouch.On_TouchStart -= HandleEasyTouchOn_TouchStart;
 		EasyTouch.On_TouchUp -= HandleEasyTouchOn_TouchUp;
 		EasyTouch.On_Drag -= HandleEasyTouchOn_Drag;
 	}

@@ -21,7 +21,7 @@ public class WheelTracks : MonoBehaviour {
     /// Each list holds exactly two tracks: index 0 is the base track, index 1 is raised by
     /// _backWheelOffset.
     /// </summary>
-    private Dictionary<GameObject, List<GameObject>> _wheelAndTrucks = new Dictionary<GameObject, List<GameObject>>();
+    private Dictionary<GameObject, List<GameObject>> _wheelAndTracks = new Dictionary<GameObject, List<GameObject>>();
 
     // Use this for initialization
     void Start() {
@@ -48,13 +48,13 @@ public class WheelTracks : MonoBehaviour {
                                                    wheel.transform.position.z + 0.5f);
             list.Add(track);
             
-            _wheelAndTrucks.Add(wheel, list);
+            _wheelAndTracks.Add(wheel, list);
         }
     }
     
     // Update is called once per frame
     void Update() {
-        foreach (var pair in _wheelAndTrucks) {
+        foreach (var pair in _wheelAndTracks) {
             List<GameObject> tracks = pair.Value;
             GameObject wheel = pair.Key;
             // Only x is copied from the wheel. The y and z set in Start are kept for the life of
@@ -72,13 +72,13 @@ public class WheelTracks : MonoBehaviour {
         // Only horizontal speed counts. Vertical motion alone, such as falling, never turns
         // emission on.
         if (Mathf.Abs(_car.rigidbody.velocity.x) < _tracksInitiationVelocity) {
-            foreach (var pair in _wheelAndTrucks) {
+            foreach (var pair in _wheelAndTracks) {
                 List<GameObject> tracks = pair.Value;
                 tracks[0].GetComponent<ParticleSystem>().enableEmission = false;
                 tracks[1].GetComponent<ParticleSystem>().enableEmission = false;
             }
         } else {
-            foreach (var pair in _wheelAndTrucks) {
+            foreach (var pair in _wheelAndTracks) {
                 List<GameObject> tracks = pair.Value;
                 tracks[0].GetComponent<ParticleSystem>().enableEmission = true;
                 tracks[1].GetComponent<ParticleSystem>().enableEmission = true;

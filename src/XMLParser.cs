@@ -7,12 +7,12 @@ public class XMLParser {
 
 	// находим файл, прогружаем его в XML
 	public TextAsset GetXmlData(string fileName) {		
-		TextAsset test = (TextAsset)Resources.Load (fileName);
+		TextAsset textAsset = (TextAsset)Resources.Load (fileName);
 		// обязательно указываем неприменение этих ресурсов
 
 		Resources.UnloadUnusedAssets ();
 
-		return test;
+		return textAsset;
 				
 	}
 	

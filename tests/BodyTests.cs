@@ -177,7 +177,7 @@ public class BodyTests : Scene
 			Add<WheelTracks>(o, "_track", track, "_floor", floor, "_wheels", new List<GameObject> { front });
 		});
 		Frames(1);
-		List<GameObject> tracks = Private<Dictionary<GameObject, List<GameObject>>>(car.GetComponent<WheelTracks>(), "_wheelAndTrucks")[front];
+		List<GameObject> tracks = Private<Dictionary<GameObject, List<GameObject>>>(car.GetComponent<WheelTracks>(), "_wheelAndTracks")[front];
 		Assert.Equal(new Vector3(1, -0.73f, 2.5f), tracks[0].transform.position);
 		Assert.Equal(new Vector3(1, -0.69f, 2.5f), tracks[1].transform.position);
 		Assert.Equal("Track", tracks[1].tag);
